@@ -1,0 +1,9 @@
+namespace MindMapDesigner
+{
+    /// <summary>
+    /// Side of the node toward which its children are laid out.
+    /// </summary>
+    public enum GrowingDirection { Left, Right };
+    public enum EdgeStyle { Linear, Bezier, Sharp_Linear, Sharp_Bezier };
+    public enum ContentType { Video, Text, Image };
+}
