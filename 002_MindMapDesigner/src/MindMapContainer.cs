@@ -370,10 +370,10 @@ namespace MindMapDesigner
                     case EdgeStyle.Bezier:
                         DrawBezier(drawingContext, PP, PC, P);
                         break;
-                    case EdgeStyle.Sharp_Linear:
+                    case EdgeStyle.SharpLinear:
                         DrawSharpLine(drawingContext, PP, PC, P);
                         break;
-                    case EdgeStyle.Sharp_Bezier:
+                    case EdgeStyle.SharpBezier:
                         DrawSharpBezier(drawingContext, PP, PC, P);
                         break;
                     default:

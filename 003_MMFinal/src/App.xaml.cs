@@ -6,9 +6,6 @@ using System.IO;
 using System.Printing;
 using System.Windows.Markup;
 
-using J832.Wpf.BagOTricksLib;
-using J832.Wpf.BagOTricksLib.Controls;
-
 using Licensing;
 
 namespace MMFinal
@@ -88,40 +85,40 @@ namespace MMFinal
 
                 LicenseValidator license = new LicenseValidator();
 
-                // FirstRunDate is overwritten with the current time on every start.
+                // FirstRunDate is written on the first start only; later assignments are ignored.
                 LicenseValidator.FirstRunDate = DateTime.Now;
                 FirstLaunchDate = LicenseValidator.FirstRunDate;
                 string licenseFile = System.Windows.Forms.Application.StartupPath + @"\License.slf";
 
-                // UNLIMITED and both expired cases set StartupUri; any other result leaves it
-                // unset and no window opens.
+                // Registered, Valid and Expired set StartupUri; Bad shuts down, so every result
+                // opens a window or ends the application.
                 switch (license.CheckLicense(licenseFile))
                 {
-                    case LicenseType.UNLIMITED:
+                    case LicenseType.Registered:
                         StartupUri = new System.Uri("Window1.xaml", System.UriKind.Relative);
                         Registered = true;
                         Expired = false;
-                        // License is loaded only for an unlimited licence and stays null
+                        // License is loaded only for a registered licence and stays null
                         // otherwise.
                         License = License.FromFile(licenseFile);
 
                         break;
 
-                    case LicenseType.TRIAL_EXPIRED:
+                    case LicenseType.Valid:
                         Registered = false;
-                        // A lapsed trial leaves Expired false, while an expired licence sets it,
-                        // so the expiry dialog can tell the two apart.
+                        // A running trial leaves Expired false, while a lapsed one sets it, so the
+                        // dialog shows the days left and offers to continue only for the former.
                         Expired = false;
                         StartupUri = new System.Uri("ExpiredDlg.xaml", System.UriKind.Relative);
                         break;
 
-                    case LicenseType.EXPIRED:
+                    case LicenseType.Expired:
                         Registered = false;
                         Expired = true;
                         StartupUri = new System.Uri("ExpiredDlg.xaml", System.UriKind.Relative);
                         break;
 
-                    case LicenseType.CORRUPTED:
+                    case LicenseType.Bad:
                         System.Windows.MessageBox.Show("Your license file seems to be corrupted.\n Please contact the support in order to receive a valid one.", "Corrupted License", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Hand);
                         // The corrupted licence file is removed before shutdown, so the next
                         // launch does not see it.
@@ -152,7 +149,7 @@ namespace MMFinal
             {
                 case ".slf":
                     LicenseValidator lv = new LicenseValidator();
-                    if (lv.CheckLicense(FileName) == LicenseType.UNLIMITED)
+                    if (lv.CheckLicense(FileName) == LicenseType.Registered)
                     {
                         File.Copy(FileName, System.Windows.Forms.Application.StartupPath + @"\License.slf", true);
                         System.Windows.MessageBox.Show("License File Registered Successfully !");

@@ -3,7 +3,7 @@ using System.Windows.Controls;
 using MindMapDesigner;
 using System.IO;
 using wf = System.Windows.Forms;
-using MindMapDesigner.Packager;
+using static MindMapDesigner.Packager;
 
 namespace MMFinal
 {

@@ -3,8 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;
 using MindMapDesigner;
-using J832.Wpf.BagOTricksLib;
-using MindMapDesigner.Packager;
+using static MindMapDesigner.Packager;
 
 namespace MMFinal
 {

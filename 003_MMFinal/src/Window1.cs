@@ -526,7 +526,7 @@ namespace MMFinal
             if (Dlg.FileName != "")
             {
                 this.MindMapCanvas.GetLastSelected().Picture = Dlg.FileName;
-                this.MindMapCanvas.GetLastSelected().ContentType = ContentType.Picture;
+                this.MindMapCanvas.GetLastSelected().ContentType = ContentType.Image;
                 currentMap.SaveState();
             }
         }
@@ -1230,7 +1230,7 @@ namespace MMFinal
                 LicenseValidator tmp = new LicenseValidator();
                 // Only a permanent licence is installed. It is copied to the start-up folder as
                 // License.slf and the application restarts to load it.
-                if (tmp.CheckLicense(Dlg.FileName) == LicenseType.Permanant)
+                if (tmp.CheckLicense(Dlg.FileName) == LicenseType.Registered)
                 {
                     System.IO.File.Copy(Dlg.FileName, System.Windows.Forms.Application.StartupPath + "\\License.slf");
                     System.Windows.Forms.Application.Restart();
