@@ -133,7 +133,7 @@ namespace MindMapDesigner
                     default:
                         break;
                 }
-                if (contentType != ContentType.Text)
+                if (contentType != ContentType.Video)
                 {
                     AdornerService.RemoveAdorner(this, pa);
                     AdornerService.RemoveAdorner(this, sa);

@@ -52,6 +52,7 @@ namespace MindMapDesigner
         {
             MindMap OriginalMap = LoadFromFile(FileName);
             Original = OriginalMap.RootNode;
+            BackGround = OriginalMap.BackGround;
             Original.MindMap = this;
             RootNode = GetCopy(Original);
             States = new List<DesignerItem>();

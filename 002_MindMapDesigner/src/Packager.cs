@@ -81,8 +81,8 @@ namespace MindMapDesigner
                     // Node picture and video paths are rewritten to their paths inside the zip, so
                     // the map saved afterwards points at the packed copies. Attached Files keep
                     // their original paths.
-                    items[p].Picture = addFileToZip(items[p].Picture, "", "Pictures", s, p * 100 / items.Count, Update);
-                    items[p].Video = addFileToZip(items[p].Video, "", "Videos", s, p * 100 / items.Count, Update);
+                    items[p].SetPicture(addFileToZip(items[p].Picture, "", "Pictures", s, p * 100 / items.Count, Update));
+                    items[p].SetVideo(addFileToZip(items[p].Video, "", "Videos", s, p * 100 / items.Count, Update));
                     foreach (string file in items[p].Files)
                     {
                         addFileToZip(file, "", "Files", s, p * 100 / items.Count, Update);

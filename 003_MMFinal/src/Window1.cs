@@ -432,6 +432,7 @@ namespace MMFinal
             {
                 MindMapCanvas.GetLastSelected().Text = dlg.textBox1.Text;
                 currentMap.SaveState();
+                UpdateCanvas(false);
             }
         }
 
@@ -610,6 +611,7 @@ namespace MMFinal
                 else
                 {
                     n.Text += " " + dlg.Date.ToString();
+                    UpdateCanvas(false);
                 }
                 currentMap.SaveState();
             }
@@ -1109,7 +1111,7 @@ namespace MMFinal
         private void Help_Click(object sender, RoutedEventArgs e)
         {
             App.Log.WriteLine("Help_Click");
-            Process.Start("http://vendor.example/help");
+            Process.Start(ServersList.HelpLink);
         }
 
         private void License_Click(object sender, RoutedEventArgs e)
