@@ -11,7 +11,7 @@ namespace MMFinal
     public class ZoomBox : Slider
     {
         public static readonly DependencyProperty TargetProperty =
-            DependencyProperty.Register("Target", typeof(FrameworkElement), typeof(ZoomBox), new PropertyMetadata(null, OnTargetChanged));
+            DependencyProperty.Register("Target", typeof(FrameworkElement), typeof(ZoomBox), new PropertyMetadata(null));
 
         public ZoomBox()
         {
@@ -47,22 +47,12 @@ namespace MMFinal
             ScaleValue -= SmallChange;
         }
 
-        private static void OnTargetChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
-        {
-            ((ZoomBox)d).ApplyScale();
-        }
-
         protected override void OnValueChanged(double oldValue, double newValue)
         {
             base.OnValueChanged(oldValue, newValue);
-            ApplyScale();
-        }
-
-        private void ApplyScale()
-        {
             if (Target != null)
             {
-                Target.LayoutTransform = new ScaleTransform(Value / 100, Value / 100);
+                Target.LayoutTransform = new ScaleTransform(newValue / 100, newValue / 100);
             }
         }
     }
