@@ -15,6 +15,11 @@ namespace MindMap.Tests
         public LicensingTests()
         {
             Directory.CreateDirectory(dir);
+            ClearRunDates();
+        }
+
+        static void ClearRunDates()
+        {
             LicenseValidator.LicenseRegKey.DeleteValue("FRD", false);
             LicenseValidator.LicenseRegKey.DeleteValue("LRD", false);
         }
@@ -39,8 +44,7 @@ namespace MindMap.Tests
             string missing = Path.Combine(dir, "License.slf");
             Assert.Equal(LicenseType.Valid, Start(DateTime.Now, missing));
 
-            LicenseValidator.LicenseRegKey.DeleteValue("FRD");
-            LicenseValidator.LicenseRegKey.DeleteValue("LRD");
+            ClearRunDates();
             Assert.Equal(LicenseType.Expired, Start(DateTime.Now.AddDays(-8), missing));
 
             LicenseValidator.LicenseRegKey.DeleteValue("FRD");
