@@ -62,11 +62,13 @@ namespace MindMap.Tests
         }
 
         [Fact]
-        public void UnsignedLicenseFileIsBad()
+        public void UnsignedLicenseArgumentIsRefusedAndTrialGoesOn()
         {
-            string file = Path.Combine(dir, "License.slf");
+            // As App.OnStartup with a .slf argument on a first start: it is refused, then the trial runs.
+            string file = Path.Combine(dir, "name.slf");
             new License { Name = "Ann", SurName = "Lee", ComputerId = "" }.ToXMLFile(file);
             Assert.Equal(LicenseType.Bad, Start(DateTime.Now, file));
+            Assert.Equal(LicenseType.Valid, new LicenseValidator().CheckLicense(Path.Combine(dir, "License.slf")));
         }
 
         [Fact]

@@ -73,6 +73,11 @@ namespace MMFinal
                     return;
                         
                 }
+                // FirstRunDate is written on the first start only; later assignments are ignored.
+                // It is written before the argument below is checked, so that check meets a
+                // started trial.
+                LicenseValidator.FirstRunDate = DateTime.Now;
+
                 //Handle the file open here
 
                 if (e.Args.Count() > 0 && e.Args[0].ToLower() != "-debug")
@@ -85,8 +90,6 @@ namespace MMFinal
 
                 LicenseValidator license = new LicenseValidator();
 
-                // FirstRunDate is written on the first start only; later assignments are ignored.
-                LicenseValidator.FirstRunDate = DateTime.Now;
                 FirstLaunchDate = LicenseValidator.FirstRunDate;
                 string licenseFile = System.Windows.Forms.Application.StartupPath + @"\License.slf";
 
