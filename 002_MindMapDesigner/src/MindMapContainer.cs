@@ -29,11 +29,14 @@ namespace MindMapDesigner
 
         /// <summary>
         /// Setting the root clears the canvas first, so assigning a new map replaces every node
-        /// shown; assigning null leaves the canvas empty.
+        /// shown; assigning null leaves the canvas empty. Another root than the one shown drops
+        /// the selection, whose nodes are no longer on the canvas.
         /// </summary>
         public DesignerItem RootNode { 
             get { return rootNode; }
             set {
+                if (value != rootNode)
+                    DeselectAll();
                 rootNode = value;
                 this.Children.Clear();
                 if (rootNode != null)
@@ -44,8 +47,7 @@ namespace MindMapDesigner
         DesignerItem rootNode;
 
         /// <summary>
-        /// Filled by SaveSelected and never cleared here, so repeated saves accumulate nodes and
-        /// RestoreSelected reselects all of them.
+        /// Filled by SaveSelected with the nodes selected then, which RestoreSelected reselects.
         /// </summary>
         List<DesignerItem> ssn;//for SaveSelected and RestoreSelected
         public void DeselectAll()
@@ -125,6 +127,7 @@ namespace MindMapDesigner
 
         public void SaveSelected()
         {
+            ssn.Clear();
             ssn.AddRange(SelectedNodes);
         }
         public void RestoreSelected()

@@ -62,6 +62,7 @@ namespace MMFinal
         {
             App.Log.WriteLine("bRemoveNode_Click");
             MindMapCanvas.RemoveSelectedNodes();
+            MindMapCanvas.DeselectAll();
             currentMap.SaveState();
         }
 
@@ -349,6 +350,7 @@ namespace MMFinal
                 MindMapCanvas.RemoveItem(d);
                 di.Children.Add(d);
             }
+            MindMapCanvas.DeselectAll();
             // The clipboard always receives a holder node, even when nothing is selected. Paste
             // adds the holder's children, not the holder itself.
             MindMap.NodeToClipBoard(di);
@@ -394,6 +396,7 @@ namespace MMFinal
             foreach (DesignerItem d in di.Children)
             {
                 MindMapCanvas.AddItem(d, MindMapCanvas.GetLastSelected());
+                MindMapCanvas.Arrange();
                 // A state is saved after each pasted node, so pasting several nodes creates
                 // several undo steps.
                 currentMap.SaveState();
@@ -797,7 +800,8 @@ namespace MMFinal
         private void bPrint_Click(object sender, RoutedEventArgs e)
         {
             App.Log.WriteLine("bPrint_Click");
-            // The selection is saved and cleared so that selection marks are not printed.
+            // The selection is saved and cleared so that selection marks are not printed, and it is
+            // restored once printing is done.
             MindMapCanvas.SaveSelected();
             MindMapCanvas.DeselectAll();
             PrintDialog printDialog = new PrintDialog();
@@ -816,6 +820,7 @@ namespace MMFinal
                 printDialog.PrintVisual(MindMapCanvas, "Tortetix : " + currentMap.MapName);
             }
             MindMapCanvas.LayoutTransform = t;
+            MindMapCanvas.RestoreSelected();
         }
 
         private void MoveToRoot_Click(object sender, RoutedEventArgs e)
@@ -1076,6 +1081,7 @@ namespace MMFinal
                     d.EdgeStyle = dlg.EdgeStyle;
                     d.EdgeColor = dlg.Color;
                 }
+                UpdateCanvas(false);
             }
             currentMap.SaveState();
         }
