@@ -240,7 +240,7 @@ namespace MindMapDesigner
                 else
                 {
                     AdornerService.RemoveAdorner(this, ma);
-                    if (Picture == "")
+                    if (string.IsNullOrEmpty(Picture))
                         AdornerService.RemoveAdorner(this, ta);
                     AdornerService.RemoveAdorner(this, va);
                     AdornerService.RemoveAdorner(this, sa);
@@ -286,7 +286,7 @@ namespace MindMapDesigner
                 else
                 {
                     AdornerService.RemoveAdorner(this, ia);
-                    if (Video == "")
+                    if (string.IsNullOrEmpty(Video))
                         AdornerService.RemoveAdorner(this, ta);
                 }
             }

@@ -42,6 +42,7 @@ namespace MMFinal
             {
                 ns = new DesignerItem(fi.Name);
                 ns.Link = "file:/"+ fi.FullName;
+                ns.ParentNode = root;
                 root.Children.Add(ns);
             }
 
@@ -52,6 +53,7 @@ namespace MMFinal
                 // Subfolder nodes start collapsed so a deep tree does not expand all at once.
                 des.Collapsed = true;
                 des.Link = "file:/" + dirin.FullName;
+                des.ParentNode = root;
                 root.Children.Add(des);
             }    
             // HaveChildren must match the child list, because it is not derived from Children

@@ -1185,6 +1185,8 @@ namespace MMFinal
             foreach (DesignerItem d in MindMapCanvas.SelectedNodes)
             {
                 d.Picture = "";
+                if (d.ContentType == ContentType.Image)
+                    d.ContentType = ContentType.Text;
             }
             currentMap.SaveState();
         }
@@ -1195,6 +1197,8 @@ namespace MMFinal
             foreach (DesignerItem d in MindMapCanvas.SelectedNodes)
             {
                 d.Video = "";
+                if (d.ContentType == ContentType.Video)
+                    d.ContentType = ContentType.Text;
             }
             currentMap.SaveState();
         }

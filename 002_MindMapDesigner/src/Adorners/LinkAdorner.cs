@@ -27,12 +27,13 @@ namespace MindMapDesigner.Adorners
             if (e.LeftButton == MouseButtonState.Pressed)
             {
                 Uri uri;
-                // Only absolute http or https links are passed to Process.Start; any other text or
-                // scheme is ignored, so a link can never launch a local program or file.
+                // Only absolute http, https and file links are passed to Process.Start; any other
+                // text or scheme is ignored. The shell opens a file with its program and a folder
+                // in Explorer.
                 if (Uri.TryCreate(designerItem.Link, UriKind.Absolute, out uri)
-                    && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps))
+                    && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps || uri.IsFile))
                 {
-                    System.Diagnostics.Process.Start(uri.AbsoluteUri);
+                    System.Diagnostics.Process.Start(uri.IsFile ? uri.LocalPath : uri.AbsoluteUri);
                 }
             }
         }

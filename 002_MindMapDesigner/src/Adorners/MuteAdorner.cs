@@ -27,11 +27,10 @@ namespace MindMapDesigner.Adorners
         {
             base.OnMouseDown(e);
 
-            if (e.LeftButton == System.Windows.Input.MouseButtonState.Pressed)
+            if (e.LeftButton == System.Windows.Input.MouseButtonState.Pressed && this.MediaElement != null)
             {
-                // MediaElement.Volume is clamped to 0 through 1, so 100 acts as full volume. The
-                // MediaElement must be assigned before clicking, because this handler does not
-                // check for null.
+                // MediaElement.Volume is clamped to 0 through 1, so 100 acts as full volume. With
+                // no MediaElement assigned the click does nothing.
                 if (MediaElement.Volume == 0) MediaElement.Volume = 100;
                 else MediaElement.Volume = 0;
 
