@@ -153,7 +153,7 @@ namespace MindMapDesigner
         private string FindFile(string FileName, string Folder)
         {
             if (File.Exists(FileName))
-                return FileName;
+                return Path.GetFullPath(FileName);
             if (!Directory.Exists(Folder))
                 return "";
             FileName = Path.GetFileName(FileName);

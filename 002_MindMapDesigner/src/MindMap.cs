@@ -140,7 +140,7 @@ namespace MindMapDesigner
 
         public static MindMap GetCopy(MindMap value)
         {
-            return new MindMap(GetCopy(value.RootNode), value.MapName);
+            return new MindMap(GetCopy(value.RootNode), value.MapName) { BackGround = value.BackGround };
         }
 
         public void SaveToFile(string FileName)
@@ -151,6 +151,7 @@ namespace MindMapDesigner
                 SaveNodeToFile(FileName, RootNode);
                 Original = GetCopy(RootNode);
                 this.FileName = FileName;
+                Saved = true;
             }
             catch (Exception e)
             {

@@ -101,9 +101,18 @@ namespace MindMapDesigner
             mm.SaveToFile(dest);
         }
         /// <summary>
+        /// True when both paths name the same file, such as a resource already copied beside the
+        /// map, which is then not copied onto itself.
+        /// </summary>
+        private static bool SameFile(string A, string B)
+        {
+            return string.Equals(Path.GetFullPath(A), Path.GetFullPath(B), StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
         /// Copies each existing resource into the Pictures, Videos or Files subfolder of dir,
-        /// overwriting files with the same name, and points the nodes at the copied names relative
-        /// to WorkingDir.
+        /// overwriting files with the same name unless the resource already is that file, and
+        /// points the nodes at the copied names relative to WorkingDir.
         /// </summary>
         public static void CopyAllRessources(MindMap mm, string dir, UpdateInfo Update)
         {
@@ -120,8 +129,9 @@ namespace MindMapDesigner
                 if (File.Exists(node.Picture))
                 {
                     Directory.CreateDirectory(dir + "\\Pictures");
-                    using (FileStream s2 = File.Create(dest))
-                        CopyFile(node.Picture, s2, p*100/ChildNodes.Count, sProgressInfo.eOps.Copying, Update);
+                    if (!SameFile(node.Picture, dest))
+                        using (FileStream s2 = File.Create(dest))
+                            CopyFile(node.Picture, s2, p*100/ChildNodes.Count, sProgressInfo.eOps.Copying, Update);
                     node.SetPicture(Path.GetFileName(node.Picture));
                 }
 
@@ -129,8 +139,9 @@ namespace MindMapDesigner
                 if (File.Exists(node.Video))
                 {
                     Directory.CreateDirectory(dir + "\\Videos");
-                    using (FileStream s2 = File.Create(dest))
-                        CopyFile(node.Video, s2, p * 100 / ChildNodes.Count, sProgressInfo.eOps.Copying, Update);
+                    if (!SameFile(node.Video, dest))
+                        using (FileStream s2 = File.Create(dest))
+                            CopyFile(node.Video, s2, p * 100 / ChildNodes.Count, sProgressInfo.eOps.Copying, Update);
                     node.SetVideo(Path.GetFileName(node.Video));
                 }
                 foreach(string file in node.Files)
@@ -139,8 +150,9 @@ namespace MindMapDesigner
                     if (File.Exists(file))
                     {
                         Directory.CreateDirectory(dir + "\\Files");
-                        using (FileStream s2 = File.Create(dest))
-                            CopyFile(file, s2, p * 100 / ChildNodes.Count, sProgressInfo.eOps.Copying, Update);
+                        if (!SameFile(file, dest))
+                            using (FileStream s2 = File.Create(dest))
+                                CopyFile(file, s2, p * 100 / ChildNodes.Count, sProgressInfo.eOps.Copying, Update);
                     }
                 }
             }

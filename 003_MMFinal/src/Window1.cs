@@ -185,6 +185,7 @@ namespace MMFinal
                 if (m.FileName.ToLower() == FileName.ToLower())
                 {
                     currentMap = m;
+                    UpdateMapsList();
                     UpdateCanvas(false);
                     m.RootNode.UpdateAdorners(true);
                     return;
@@ -194,6 +195,8 @@ namespace MMFinal
             // "C:\maps\Plan.mmf" becomes "Plan".
             AddMap(new MindMap(FileName,System.IO.Path.GetFileName( System.IO.Path.GetFileNameWithoutExtension(FileName))));
             currentMap.SaveState();
+            // Recording the first state clears Saved, but the map is as it was read.
+            currentMap.Saved = true;
         }
 
         private void bOpen_Click(object sender, RoutedEventArgs e)
