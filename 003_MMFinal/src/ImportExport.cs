@@ -25,7 +25,7 @@ namespace MMFinal
         /// <summary>
         /// Depth limits recursion: 0 lists files only, 1 adds one level of subfolders, and a
         /// negative value never reaches 0 so the whole tree is walked. Returns null when the path
-        /// is not an existing directory.
+        /// is not an existing directory or can't be listed, and such a subfolder is left out.
         /// </summary>
         static public DesignerItem FromDirectory(string path,int Depth)
         {
@@ -37,8 +37,17 @@ namespace MMFinal
             DirectoryInfo dir = new DirectoryInfo(path);
             DesignerItem ns;
 
+            FileInfo[] files;
+            try
+            {
+                files = dir.GetFiles();
+            }
+            catch (UnauthorizedAccessException)
+            {
+                return null;
+            }
             // Files come before subfolders, so in each node file children precede folder children.
-            foreach (FileInfo fi in dir.GetFiles())
+            foreach (FileInfo fi in files)
             {
                 ns = new DesignerItem(fi.Name);
                 ns.Link = "file:/"+ fi.FullName;
@@ -50,6 +59,8 @@ namespace MMFinal
             foreach (DirectoryInfo dirin in dir.GetDirectories())
             {
                 DesignerItem des = FromDirectory(dirin.FullName, Depth - 1);
+                if (des == null)
+                    continue;
                 // Subfolder nodes start collapsed so a deep tree does not expand all at once.
                 des.Collapsed = true;
                 des.Link = "file:/" + dirin.FullName;

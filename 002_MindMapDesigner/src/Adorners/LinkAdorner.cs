@@ -27,11 +27,12 @@ namespace MindMapDesigner.Adorners
             if (e.LeftButton == MouseButtonState.Pressed)
             {
                 Uri uri;
-                // Only absolute http, https and file links are passed to Process.Start; any other
-                // text or scheme is ignored. The shell opens a file with its program and a folder
-                // in Explorer.
+                // Only absolute http, https and file links are passed to Process.Start, file links
+                // only while their file or folder exists; any other text or scheme is ignored. The
+                // shell opens a file with its program and a folder in Explorer.
                 if (Uri.TryCreate(designerItem.Link, UriKind.Absolute, out uri)
-                    && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps || uri.IsFile))
+                    && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps || uri.IsFile)
+                    && (!uri.IsFile || System.IO.File.Exists(uri.LocalPath) || System.IO.Directory.Exists(uri.LocalPath)))
                 {
                     System.Diagnostics.Process.Start(uri.IsFile ? uri.LocalPath : uri.AbsoluteUri);
                 }
