@@ -51,6 +51,8 @@ namespace MindMapDesigner
         public MindMap(string FileName, string Name)
         {
             MindMap OriginalMap = LoadFromFile(FileName);
+            if (OriginalMap == null)
+                throw new InvalidDataException(FileName);
             Original = OriginalMap.RootNode;
             BackGround = OriginalMap.BackGround;
             Original.MindMap = this;
@@ -97,7 +99,7 @@ namespace MindMapDesigner
 
         public static DesignerItem LoadNodeFromFile(string FileName)
         {
-            Stream stream = File.Open(FileName, FileMode.Open);
+            Stream stream = File.OpenRead(FileName);
             BinaryFormatter bformatter = new BinaryFormatter();
             SaveableItem si = (SaveableItem)bformatter.Deserialize(stream);
             stream.Close();
@@ -126,15 +128,10 @@ namespace MindMapDesigner
 
         public static void SaveNodeToFile(string FileName, DesignerItem Node)
         {
-            try
+            using (Stream stream = File.Open(FileName, FileMode.Create))
             {
-                Stream stream = File.Open(FileName, FileMode.Create);
                 BinaryFormatter bformatter = new BinaryFormatter();
                 bformatter.Serialize(stream, new SaveableItem(Node));
-                stream.Close();
-            }
-            catch
-            {
             }
         }
 
@@ -165,6 +162,7 @@ namespace MindMapDesigner
             {
                 CurrentState--;
                 RootNode = GetCopy(States[CurrentState]);
+                Saved = false;
             }
         }
 
@@ -175,6 +173,7 @@ namespace MindMapDesigner
 
                 CurrentState++;
                 RootNode = GetCopy(States[CurrentState]);
+                Saved = false;
             }
         }
 

@@ -193,7 +193,17 @@ namespace MMFinal
             }
             // The tab title is the file name without its extension or folder. For example,
             // "C:\maps\Plan.mmf" becomes "Plan".
-            AddMap(new MindMap(FileName,System.IO.Path.GetFileName( System.IO.Path.GetFileNameWithoutExtension(FileName))));
+            MindMap Opened;
+            try
+            {
+                Opened = new MindMap(FileName,System.IO.Path.GetFileName( System.IO.Path.GetFileNameWithoutExtension(FileName)));
+            }
+            catch (InvalidDataException)
+            {
+                // The file could not be read, and LoadFromFile has already said why.
+                return;
+            }
+            AddMap(Opened);
             currentMap.SaveState();
             // Recording the first state clears Saved, but the map is as it was read.
             currentMap.Saved = true;
@@ -259,7 +269,11 @@ namespace MMFinal
             {
                 bSave_Click(null, null);
             }
-            
+            // A cancelled or failed save leaves the map unsaved, and it stays open.
+            if (!currentMap.Saved)
+            {
+                return;
+            }
             LoadedMaps.Remove(currentMap);
             // Renumbers the remaining maps so that Index again equals their list position. For
             // example, closing map 1 of 0, 1, 2 turns the old 2 into 1.
@@ -316,8 +330,9 @@ namespace MMFinal
                                 Dlg1.DestPath = Dlg.FileName;
                             Dlg1.ShowDialog();
                             // After a save with resources, the map takes the chosen file's name,
-                            // as after a plain save.
-                            currentMap.MapName = System.IO.Path.GetFileName(System.IO.Path.GetFileNameWithoutExtension(Dlg.FileName));                            
+                            // as after a plain save, if the save took.
+                            if (currentMap.FileName == Dlg.FileName)
+                                currentMap.MapName = System.IO.Path.GetFileName(System.IO.Path.GetFileNameWithoutExtension(Dlg.FileName));                            
                             UpdateMapsList();
                             return;                            
                         case 3:
@@ -332,7 +347,8 @@ namespace MMFinal
                             return;
                     }
                     currentMap.SaveToFile(Dlg.FileName);                    
-                    currentMap.MapName = System.IO.Path.GetFileName(System.IO.Path.GetFileNameWithoutExtension(Dlg.FileName));                      
+                    if (currentMap.FileName == Dlg.FileName)
+                        currentMap.MapName = System.IO.Path.GetFileName(System.IO.Path.GetFileNameWithoutExtension(Dlg.FileName));                      
                     UpdateMapsList();
                 }
         }
@@ -859,14 +875,14 @@ namespace MMFinal
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             App.Log.WriteLine("Window_Loaded");
-            // A file named at start-up is opened. Otherwise the window starts with a new empty
-            // map.
+            // A file named at start-up is opened. Otherwise, or when it can't be read, the window
+            // starts with a new empty map.
             if (App.ToOpen != "")
             {
                 OpenFile(App.ToOpen);
-                return;
             }
-            bNew_Click(null, null);            
+            if (currentMap == null)
+                bNew_Click(null, null);            
         }
 
         private void UnFoldChildren_Click(object sender, RoutedEventArgs e)
@@ -933,7 +949,13 @@ namespace MMFinal
             AttachementDlg dlg = new AttachementDlg();
             dlg.Item = n;
             dlg.AddNew = addNew;
+            // The dialog edits the node's files directly, so a state is recorded when they changed.
+            List<string> before = n == null ? null : new List<string>(n.Files);
             dlg.ShowDialog();
+            if ((n != null) && (!before.SequenceEqual(n.Files)))
+            {
+                currentMap.SaveState();
+            }
         }
 
         /// <summary>
