@@ -946,13 +946,17 @@ namespace MMFinal
 
         private void EditAttachement(DesignerItem n , bool addNew)
         {
+            if (n == null)
+            {
+                return;
+            }
             AttachementDlg dlg = new AttachementDlg();
             dlg.Item = n;
             dlg.AddNew = addNew;
             // The dialog edits the node's files directly, so a state is recorded when they changed.
-            List<string> before = n == null ? null : new List<string>(n.Files);
+            List<string> before = new List<string>(n.Files);
             dlg.ShowDialog();
-            if ((n != null) && (!before.SequenceEqual(n.Files)))
+            if (!before.SequenceEqual(n.Files))
             {
                 currentMap.SaveState();
             }
