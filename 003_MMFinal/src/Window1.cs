@@ -268,11 +268,11 @@ namespace MMFinal
             if ((!currentMap.Saved) && (MessageBox.Show("Save changes to current map before closing ?","Closing",MessageBoxButton.YesNo,MessageBoxImage.Question) == MessageBoxResult.Yes))
             {
                 bSave_Click(null, null);
-            }
-            // A cancelled or failed save leaves the map unsaved, and it stays open.
-            if (!currentMap.Saved)
-            {
-                return;
+                // A cancelled or failed save leaves the map unsaved, and it stays open.
+                if (!currentMap.Saved)
+                {
+                    return;
+                }
             }
             LoadedMaps.Remove(currentMap);
             // Renumbers the remaining maps so that Index again equals their list position. For
