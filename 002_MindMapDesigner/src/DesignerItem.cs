@@ -159,13 +159,13 @@ namespace MindMapDesigner
             FileName = Path.GetFileName(FileName);
             string file = Folder + "\\" + FileName;
             if (File.Exists(file))
-                return file;
+                return Path.GetFullPath(file);
 
             foreach (string dir in Directory.GetDirectories(Folder))
             {
                 file = dir + "\\" + FileName;
                 if (File.Exists(file))
-                    return file;
+                    return Path.GetFullPath(file);
             }
             return "";
         }

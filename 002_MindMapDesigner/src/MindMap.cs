@@ -99,10 +99,13 @@ namespace MindMapDesigner
 
         public static DesignerItem LoadNodeFromFile(string FileName)
         {
-            Stream stream = File.OpenRead(FileName);
-            BinaryFormatter bformatter = new BinaryFormatter();
-            SaveableItem si = (SaveableItem)bformatter.Deserialize(stream);
-            stream.Close();
+            SaveableItem si;
+            using (Stream stream = File.OpenRead(FileName))
+            {
+                BinaryFormatter bformatter = new BinaryFormatter() { Binder = new SaveableBinder() };
+                si = (SaveableItem)bformatter.Deserialize(stream);
+                stream.Close();
+            }
             return si.GetNode(Path.GetDirectoryName(FileName));
         }
 
@@ -188,7 +191,7 @@ namespace MindMapDesigner
         public static DesignerItem NodeFromBuffer(MemoryStream ms)
         {
             ms.Seek(0, SeekOrigin.Begin);
-            BinaryFormatter bformatter = new BinaryFormatter();
+            BinaryFormatter bformatter = new BinaryFormatter() { Binder = new SaveableBinder() };
             SaveableItem si = (SaveableItem)bformatter.Deserialize(ms);
             return (si.GetNode(""));
         }

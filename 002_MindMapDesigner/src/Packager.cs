@@ -40,8 +40,8 @@ namespace MindMapDesigner
                 {
                     sourceBytes = fs.Read(buffer, 0, buffer.Length);
                     s.Write(buffer, 0, sourceBytes);
-                    // For an empty file Length is 0 and this division is not a finite number.
-                    pi.Percent = (int)((float)fs.Position * 100 / (float)fs.Length);
+                    // An empty file counts as wholly copied.
+                    pi.Percent = fs.Length == 0 ? 100 : (int)((float)fs.Position * 100 / (float)fs.Length);
                     Update(percent, pi);
                 } while (sourceBytes > 0);
                 fs.Close();
@@ -61,7 +61,8 @@ namespace MindMapDesigner
                     ZEF = ZipSubPath + "\\" + Path.GetFileName(F);
                 else
                     ZEF = ZipSubPath + "\\" + Name;
-                ZipEntry entry = new ZipEntry(ZEF);
+                // Entry names in a zip take '/' and no leading separator.
+                ZipEntry entry = new ZipEntry(ZipEntry.CleanName(ZEF));
                 entry.DateTime = DateTime.Now;
                 s.PutNextEntry(entry);
                 CopyFile(F, s, percent, sProgressInfo.eOps.Compressing, Update);

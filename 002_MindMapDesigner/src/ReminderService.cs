@@ -55,10 +55,11 @@ namespace MindMapDesigner
         {
 
             // A time already in the past skips the sleep, so completion, and the redraw, follow at
-            // once.
-            if (DateTime.Now < date)
+            // once. Sleep takes at most about 24 days, so a later date is waited for a day at a time.
+            TimeSpan left;
+            while ((left = date - DateTime.Now) > TimeSpan.Zero)
             {
-                System.Threading.Thread.Sleep(date - DateTime.Now);
+                System.Threading.Thread.Sleep(left < TimeSpan.FromDays(1) ? left : TimeSpan.FromDays(1));
                 if(stop) return;
                
             }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.Serialization;
 using System.Windows.Media;
 using System.Windows;
 using System.Windows.Controls;
@@ -302,5 +303,18 @@ namespace MindMapDesigner
 
     }
 
-
+    /// <summary>
+    /// Lets a map file or clipboard text build only the types that a saved map holds; any other
+    /// type named in it is refused.
+    /// </summary>
+    class SaveableBinder : SerializationBinder
+    {
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            Type type = Type.GetType(typeName + ", " + assemblyName);
+            if (type == typeof(List<string>) || type == typeof(List<SaveableItem>) || (type != null && type.Assembly == typeof(SaveableItem).Assembly))
+                return type;
+            throw new SerializationException("Not a map: " + typeName);
+        }
+    }
 }
