@@ -25,7 +25,7 @@ namespace MMFinal
                 // Takes the last selected date; throws when nothing is selected.
                 DateTime    Last = monthCalendar.SelectedDates.Last();   
                 // Throws if either box is empty or holds a value out of range, such as 24 hours or
-                // 75 minutes.
+                // 75 minutes; Add and Append close the dialog only on a valid time.
                 return new DateTime( Last.Year, monthCalendar.SelectedDates.Last().Month, monthCalendar.SelectedDates.Last().Day, int.Parse(tHours.Text), int.Parse(tMinutes.Text), 0);
             }
             set
@@ -40,13 +40,28 @@ namespace MMFinal
         private void Add_Click(object sender, RoutedEventArgs e)
         {
             Reminder = true;
-            this.DialogResult = true;
+            if (TimeIsValid())
+                this.DialogResult = true;
         }
 
         private void Append_Click(object sender, RoutedEventArgs e)
         {
             Reminder = false;
-            this.DialogResult = true;
+            if (TimeIsValid())
+                this.DialogResult = true;
+        }
+
+        /// <summary>
+        /// True when the boxes hold a time from 0:00 to 23:59; otherwise says so, and the dialog
+        /// stays open.
+        /// </summary>
+        private bool TimeIsValid()
+        {
+            int hours, minutes;
+            if (int.TryParse(tHours.Text, out hours) && hours >= 0 && hours < 24 && int.TryParse(tMinutes.Text, out minutes) && minutes >= 0 && minutes < 60)
+                return true;
+            MessageBox.Show("Error : Please enter a time from 0:00 to 23:59.", "Date", MessageBoxButton.OK, MessageBoxImage.Hand);
+            return false;
         }
 
         private void Cancel_Click(object sender, RoutedEventArgs e)

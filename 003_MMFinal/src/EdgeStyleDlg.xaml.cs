@@ -138,7 +138,7 @@ namespace MMFinal
             TestCanvas.Measure(new Size(double.MaxValue, double.MaxValue));
 
             double minLeft = Canvas.GetLeft(n1);
-            double maxRight = Math.Max(Canvas.GetLeft(n1), Canvas.GetLeft(n2)) + n1.DesiredSize.Width;
+            double maxRight = Math.Max(Canvas.GetLeft(n1) + n1.DesiredSize.Width, Canvas.GetLeft(n2) + n2.DesiredSize.Width);
 
             double canvasWidth = TestCanvas.ActualWidth;
 

@@ -47,7 +47,13 @@ namespace MMFinal
                 return;
             }
             // Max depth comes from tMSD, which defaults to 3 in the XAML.
-            Node = ImportExport.FromDirectory(tDS.Text,int.Parse(tMSD.Text));
+            int depth;
+            if (!int.TryParse(tMSD.Text, out depth))
+            {
+                MessageBox.Show("Error : Please enter a whole number as the depth.", "Import", MessageBoxButton.OK, MessageBoxImage.Hand);
+                return;
+            }
+            Node = ImportExport.FromDirectory(tDS.Text,depth);
             DialogResult = true;
         }
 

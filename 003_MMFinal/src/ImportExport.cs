@@ -80,7 +80,7 @@ namespace MMFinal
         static public DesignerItem FromFreeMindMap(string Path)
         {
             DesignerItem root,lastnode,lastbuildnode;
-            XmlTextReader reader;
+            XmlTextReader reader = null;
 
             try
             {
@@ -194,8 +194,9 @@ namespace MMFinal
                     }
 
                     // Closing the root node ends the read and returns root right away, ignoring
-                    // the rest of the file.
-                    if (reader.NodeType == XmlNodeType.EndElement)
+                    // the rest of the file. A leaf written as <node .../> has no end element, so
+                    // its start element closes it.
+                    if (reader.NodeType == XmlNodeType.EndElement || reader.IsEmptyElement)
                         if (reader.LocalName.ToLower() == "node")
                             if (lastnode.ParentNode == null)
                                 return root;
@@ -208,6 +209,11 @@ namespace MMFinal
             catch
             {
                 return null;
+            }
+            finally
+            {
+                if (reader != null)
+                    reader.Close();
             }
 
 
@@ -306,9 +312,11 @@ namespace MMFinal
                     iTextSharp.text.Image.GetInstance(ipath);
                 doc.Add(image);
             }
-            catch { }
-            // Close runs even after an error in the block above, which the empty catch swallows
-            // silently.
+            catch (Exception e)
+            {
+                MessageBox.Show(e.Message, "Export", MessageBoxButton.OK, MessageBoxImage.Error);
+            }
+            // Close runs even after an error in the block above, which has been shown.
             doc.Close();
         }
 

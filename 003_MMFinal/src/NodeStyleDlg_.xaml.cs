@@ -102,9 +102,10 @@ namespace MMFinal
         {
             // Assigning each property to itself reruns its setter. That pushes the fields to the
             // preview node, the swatches and the text boxes after a handler has changed a field
-            // directly. TextClr is not refreshed here.
+            // directly.
             Thickness = Thickness;
             BorderClr = BorderClr;
+            TextClr = TextClr;
             BackgroundClr = BackgroundClr;
             CornerRadius = CornerRadius;
         }

@@ -36,10 +36,11 @@ namespace MMFinal
         /// </summary>
         public static bool Populate()
         {
+            XmlReader reader = null;
             try
             {
                 // Read from the application's startup folder, not the working directory.
-                XmlReader reader = XmlReader.Create(System.Windows.Forms.Application.StartupPath + @"\servers.lst", new XmlReaderSettings());
+                reader = XmlReader.Create(System.Windows.Forms.Application.StartupPath + @"\servers.lst", new XmlReaderSettings());
                 while (reader.Read())
                 {
                     // Element names are matched case-insensitively. Unknown elements are skipped,
@@ -56,8 +57,8 @@ namespace MMFinal
                             shopLink = reader.ReadString(); break;
                     }
                 }
-                // Not reached on an exception, so a parse error leaves the reader open and any
-                // links read before it keep their values.
+                // Not reached on an exception, so after a parse error the links read before it keep
+                // their values; finally closes the reader.
                 reader.Close();
                 return true;
             }
@@ -65,6 +66,11 @@ namespace MMFinal
             {
                 MessageBox.Show(ex.Message);
                 return false;
+            }
+            finally
+            {
+                if (reader != null)
+                    reader.Close();
             }
         }
     }

@@ -1179,7 +1179,14 @@ namespace MMFinal
                 // exporter.
                 if (ext != ".pdf")
                 {
-                    ImportExport.ExportToImage(new Uri(Dlg.FileName), MindMapCanvas);
+                    try
+                    {
+                        ImportExport.ExportToImage(new Uri(Dlg.FileName), MindMapCanvas);
+                    }
+                    catch (Exception ex)
+                    {
+                        MessageBox.Show(ex.Message, "Export", MessageBoxButton.OK, MessageBoxImage.Error);
+                    }
                 }
                 else
                 {
